@@ -663,7 +663,8 @@ namespace Volfing_in_Crystal_Defense
                         }
                         if (assistant[1].vivo)
                         {
-                            for (int i = 0; i < gestioneNemici; i++)
+                            // Stops once the lure expires, so no later call stamps a new deadline.
+                            for (int i = 0; i < gestioneNemici && assistant[1].vivo; i++)
                             {
                                 effettoAssistant1(i, gameTime.TotalGameTime.TotalMilliseconds);
                             }
