@@ -74,6 +74,10 @@ namespace Volfing_in_Crystal_Defense.Tests
 
         static FieldInfo Field(string name) => typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
 
+        /// <summary>The game time in milliseconds that Update was last given.</summary>
+        public static double Now(this Game1 game) =>
+            ((GameTime)typeof(Game).GetField("_gameTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game)).TotalGameTime.TotalMilliseconds;
+
         public static Oggetti Object(this Game1 game, string field) => game.Get<Oggetti>(field);
 
         public static Oggetti[] Objects(this Game1 game, string field) => game.Get<Oggetti[]>(field);
