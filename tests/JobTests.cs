@@ -125,6 +125,7 @@ namespace Volfing_in_Crystal_Defense.Tests
             using var game = Match();
             var player = game.Object("pro");
             var goblin = game.Objects("goblin")[0];
+            var heart = new Color(0xe0, 0x20, 0x30); // heart.png's colour
             var hearts = new Rectangle(1300, 14, 116, 32);
             for (int hit = 1; hit <= 3; hit++)
             {
@@ -134,7 +135,7 @@ namespace Volfing_in_Crystal_Defense.Tests
                 Assert.True(NearEdge(goblin));
             }
             double stoppedAt = game.Now();
-            Assert.False(game.Shows(new Color(0xe0, 0x20, 0x30), hearts));
+            Assert.False(game.Shows(heart, hearts));
 
             var stopped = player.posizione;
             game.Set("punti", 500f);
@@ -149,7 +150,7 @@ namespace Volfing_in_Crystal_Defense.Tests
                 game.RunOneFrame();
             Assert.Equal(100, player.vite);
             Assert.InRange(game.Now() - stoppedAt, 4950, 5600);
-            Assert.True(game.Shows(new Color(0xe0, 0x20, 0x30), new Rectangle(1310, 20, 20, 20))); // the third heart
+            Assert.True(game.Shows(heart, new Rectangle(1310, 20, 20, 20))); // the third heart
         }
 
         [Fact]
