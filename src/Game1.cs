@@ -622,7 +622,8 @@ namespace Volfing_in_Crystal_Defense
                                 if (punti >= buyAssistant0)
                                 {
                                     // After buying the blocker, the selector moves to slot 1,
-                                    // since slot 0 is now skipped.
+                                    // since slot 0 is now skipped; the else below keeps the same
+                                    // click from buying the lure too.
                                     menuAssistant = 1;
                                     cambioBAssistant();
                                     assistant[0].posizione = pro.posizione;
@@ -632,7 +633,7 @@ namespace Volfing_in_Crystal_Defense
                                 }
 
                             }
-                            if (mouse.RightButton == ButtonState.Pressed && mouse2.RightButton != ButtonState.Pressed && menuAssistant == 1 && !assistant[1].vivo)
+                            else if (mouse.RightButton == ButtonState.Pressed && mouse2.RightButton != ButtonState.Pressed && menuAssistant == 1 && !assistant[1].vivo)
                             {
                                 if (punti >= buyAssistant1)
                                 {

@@ -196,10 +196,12 @@ namespace Volfing_in_Crystal_Defense.Tests
             Assert.Equal(90, crystal.vite);
 
             game.Hold(2, Keys.E);
-            game.Set("punti", 160f);
+            helpers[1].vivo = false;
+            game.Set("punti", 360f);
             game.Click(3);
             Assert.True(helpers[0].vivo);
-            Assert.Equal(0f, game.Get<float>("punti"));
+            Assert.False(helpers[1].vivo); // the same click buys no lure
+            Assert.Equal(200f, game.Get<float>("punti"));
             Assert.Equal("BAssistant3", Indicator());
             Assert.True(Vector2.Distance(helpers[0].posizione, game.Object("pro").posizione) < 40);
             goblins[1].posizione = helpers[0].posizione = new Vector2(1000, 300);
