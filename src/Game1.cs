@@ -12,7 +12,7 @@ namespace Volfing_in_Crystal_Defense
     {
 
         int contamorti = 0;
-        const int NN = 41;
+        const int maxNemici = 41;
         float px, py;
         float punti = 0;
 
@@ -59,7 +59,7 @@ namespace Volfing_in_Crystal_Defense
         Oggetti pro = new Oggetti();
         Oggetti[] assistant = new Oggetti[3];
         Oggetti cristallo = new Oggetti();
-        Oggetti[] goblin = new Oggetti[NN];
+        Oggetti[] goblin = new Oggetti[maxNemici];
         Oggetti[] magia = new Oggetti[10];
         Oggetti[] cuori = new Oggetti[3];
         Oggetti puntatoreMouse = new Oggetti();
@@ -140,7 +140,7 @@ namespace Volfing_in_Crystal_Defense
             bAssistant.posizione = new Vector2(graphics.PreferredBackBufferWidth / 2, 20);
             bAssistant.origine = new Vector2(bAssistant.texture.Width / 2, bAssistant.texture.Height / 2);
 
-            for (int i = 0; i < NN; i++)
+            for (int i = 0; i < maxNemici; i++)
             {
                 goblin[i] = new Oggetti();
                 goblin[i].texture = this.Content.Load<Texture2D>("goblin");
@@ -253,9 +253,9 @@ namespace Volfing_in_Crystal_Defense
                                 punti++;
 
                                 // Extra goblins are added only after the first 10 kills, on every
-                                // multiple of 8 kills, up to NN. Example: the 16th kill raises the
+                                // multiple of 8 kills, up to maxNemici. Example: the 16th kill raises the
                                 // count from 10 to 11, and the 24th raises it to 12.
-                                if (contamorti > 10 && gestioneNemici < NN && contamorti % 8 == 0) //controllo punti per far entrare
+                                if (contamorti > 10 && gestioneNemici < maxNemici && contamorti % 8 == 0) //controllo punti per far entrare
                                     gestioneNemici++;                                              //gli altri goblin
 
                                 // Killing a goblin respawns it at an edge in the same slot instead
@@ -834,7 +834,7 @@ namespace Volfing_in_Crystal_Defense
                         disegnatore(cristallo);
                         disegnatore(pro);
 
-                        for (int i = 0; i < NN; i++)
+                        for (int i = 0; i < maxNemici; i++)
                         {
                             if (goblin[i].vivo)
                                 disegnatore(goblin[i]);
