@@ -270,7 +270,7 @@ namespace Volfing_in_Crystal_Defense
             }
         }
 
-        public void effettoAssistant0(int num) //effetto cecit√†
+        public void effettoAssistant0(int num) //effetto cecità
         {
             // The blocker picks a new random heading whenever it hits an edge; inSchermo has
             // already clamped it back onto the screen.
@@ -827,7 +827,7 @@ namespace Volfing_in_Crystal_Defense
             }
             else
             {
-                if (!menuIstruzioni) //se la scena non Ã¨ istruzioni stamperÃ  il gioco
+                if (!menuIstruzioni) //se la scena non è istruzioni stamperà il gioco
                 {
                     if (cristallo.vite > 0)
                     {
